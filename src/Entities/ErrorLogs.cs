@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel.DataAnnotations;
 using Dapper.Contrib.Extensions;
 
 namespace Calritra.Core.Domains.Entities
