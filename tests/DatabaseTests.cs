@@ -106,13 +106,14 @@ namespace Calritra.Tests
         {
             var repo = new DapperRepo<PersonInfo, object>(settings);
             Assert.Equal(2, repo.Insert(new[] { Person("Ali", 20), Person("Reza", 20) }));
-            var stored = repo.Query("select * from Person.PersonInfo where DepartmentInfo_ID = 20 order by PersonInfo_ID");
+            const string department = "select * from Person.PersonInfo where DepartmentInfo_ID = @Department order by PersonInfo_ID";
+            var stored = repo.Query(department, new { Department = 20 });
 
             stored[0].Mobile = "0935";
             Assert.True(repo.Update(new[] { stored[0] }));
             Assert.True(repo.Delete(new[] { stored[1] }));
             Assert.False(repo.Delete(new[] { stored[1] }));
-            var left = repo.QuerySingle("select * from Person.PersonInfo where DepartmentInfo_ID = 20");
+            var left = repo.Query(department, new { Department = 20 }).Single();
             Assert.Equal(("Ali", "0935"), (left.Name, left.Mobile));
         }
 
@@ -146,7 +147,7 @@ namespace Calritra.Tests
         {
             new AppException("Order {0} failed", 12).LogException(77, settings);
 
-            var row = new DapperRepo<ErrorLogs, object>(settings).QuerySingle("select * from Generator.ErrorLogs where CreateUserID = 77");
+            var row = new DapperRepo<ErrorLogs, object>(settings).Query("select * from Generator.ErrorLogs where CreateUserID = @User", new { User = 77 }).Single();
             Assert.Contains("Order 12 failed", row.Message);
             Assert.True(row.LogDate > DateTime.Now.AddMinutes(-1));
         }
@@ -155,20 +156,22 @@ namespace Calritra.Tests
         public void QueriesFollowDapperAndErrorsLeaveTheConnectionUsable()
         {
             var repo = new DapperRepo<DropDown, object>(settings);
-            Assert.Equal(1, repo.Execute("insert into dbo.Attachments (Scema, FileName) values (@Scema, @FileName)", new { Scema = "Q", FileName = "q" }));
-            Assert.Equal(2, repo.Execute("insert into dbo.Attachments (Scema, FileName) select Scema, FileName from dbo.Attachments where Scema = 'Q' union all select 'Q', 'r'", null));
-            const string rows = "select FileName as Label, Attachment_ID as Value from dbo.Attachments where Scema = 'Q'";
+            const string rows = "select UserName as Label, Users_ID as Value from Person.Users";
+            const string none = rows + " where Users_ID is null";
+            Assert.Equal(1, repo.Execute("insert into Person.Users (UserName) values (@UserName)", new { UserName = "q" }));
+            Assert.Equal(1, repo.Execute("insert into Person.Users (UserName) select UserName || 'r' from Person.Users", null));
 
-            Assert.Throws<InvalidOperationException>(() => repo.QueryFirst(rows + " and 1 = 0"));
-            Assert.Null(repo.QueryFirstOrDefault(rows + " and 1 = 0"));
+            Assert.Throws<InvalidOperationException>(() => repo.QueryFirst(none));
+            Assert.Null(repo.QueryFirstOrDefault(none));
+            Assert.Null(repo.QuerySingleOrDefault(none));
             Assert.Equal("q", repo.QueryFirst(rows).Label);
             Assert.Throws<InvalidOperationException>(() => repo.QuerySingle(rows));
             Assert.Throws<InvalidOperationException>(() => repo.QuerySingleOrDefault(rows));
-            Assert.Equal("r", repo.QuerySingleOrDefault(rows + " and FileName = 'r'").Label);
+            Assert.Equal("qr", repo.QuerySingle(rows + " where Users_ID = (select max(Users_ID) from Person.Users)").Label);
             Assert.Throws<SqlException>(() => repo.Query("select * from dbo.Missing"));
             Assert.Throws<SqlException>(() => repo.ExecuteProcedure("dbo.Missing", new { }));
             repo.ExecuteProcedure("Person.PersonelReport", new { CurrentUserId = 1 });
-            Assert.Equal(3, repo.Query(rows).Count);
+            Assert.Equal(2, repo.Query(rows).Count);
         }
     }
 }

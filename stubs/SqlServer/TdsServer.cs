@@ -226,14 +226,15 @@ namespace Calritra.Stubs.SqlServer
                 {
                     int column = Array.FindIndex(source?.Columns ?? [], c => string.Equals("@" + c, rpc[i].Name, StringComparison.OrdinalIgnoreCase));
                     object value = column >= 0 && source.Rows.Count > 0 ? source.Rows[0][column] : DBNull.Value;
+                    byte kind = Kind(value);
                     w.Write((byte)0xAC);
                     w.Write((ushort)i);
                     WriteName(w, rpc[i].Name);
                     w.Write((byte)1);
                     w.Write(0u);
                     w.Write((ushort)1);
-                    WriteType(w, Kind(value));
-                    WriteValue(w, Kind(value), value);
+                    WriteType(w, kind);
+                    WriteValue(w, kind, value);
                 }
                 WriteDone(w, DoneProc, 0, 0, 0);
             });
