@@ -23,12 +23,12 @@ namespace Calritra.Core.Domains
             ex_repo.SaveLogException(ex, PIId);
         }
         /// <summary>
-        /// Renders text as a SQL literal: "" gives null, "abc" gives 'abc', and a null input gives
-        /// ''.
+        /// Renders text as a SQL literal: "" gives null, "abc" gives 'abc', "O'Brien" gives
+        /// 'O''Brien' (quotes doubled), and a null input gives ''.
         /// </summary>
         public static string NullIfEmpty(this string val)
         {
-            return val == "" ? "null" : $"'{val}'";
+            return val == "" ? "null" : $"'{val?.Replace("'", "''")}'";
         }
 
         /// <summary>

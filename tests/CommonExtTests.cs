@@ -19,6 +19,7 @@ namespace Calritra.Tests
             Assert.Equal("null", "".NullIfEmpty());
             Assert.Equal("'abc'", "abc".NullIfEmpty());
             Assert.Equal("''", ((string)null).NullIfEmpty());
+            Assert.Equal("'O''Brien'", "O'Brien".NullIfEmpty());
             Assert.Equal("null", ((long?)null).NullIfNull());
             Assert.Equal("42", ((long?)42).NullIfNull());
         }
