@@ -41,8 +41,7 @@ namespace Calritra.Core.Domains
 
         public static string NumberToString(this string number)
         {
-            var res = Persian.GetNumberToPersianString(number);
-            return res;
+            return Persian.GetNumberToPersianString(number);
         }
         
         /// <summary>

@@ -55,7 +55,7 @@ namespace Calritra.Core.Domains.Repositories
 
             // Output values can only be read after the procedure has run. A null @Result maps to
             // Error.
-            var result = new List<TjResultSql>()
+            return new List<TjResultSql>()
             {
                 new TjResultSql()
                 { 
@@ -63,8 +63,6 @@ namespace Calritra.Core.Domains.Repositories
                     Result =  parameters.Get<string>("@Result").ToTjResult()
                 }
             };
-
-            return result;
         }
 
         /// <summary>
