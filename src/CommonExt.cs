@@ -19,8 +19,8 @@ namespace Calritra.Core.Domains
         /// </summary>
         public static void LogException(this Exception ex, long PIId, AppSettings settings)
         {
-            ExtentionsRepo ex_repo = new ExtentionsRepo(settings);
-            ex_repo.SaveLogException(ex, PIId);
+            ExtentionsRepo repo = new ExtentionsRepo(settings);
+            repo.SaveLogException(ex, PIId);
         }
         /// <summary>
         /// Renders text as a SQL literal: "" gives null, "abc" gives 'abc', "O'Brien" gives

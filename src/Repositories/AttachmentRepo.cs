@@ -49,9 +49,9 @@ namespace Calritra.Core.Domains.Repositories
             parameters.Add("@Result", dbType: DbType.String, direction: ParameterDirection.Output, size: 256);
             parameters.Add("@Message", dbType: DbType.String, direction: ParameterDirection.Output, size: 256);
 
-            var cn = new DapperRepo<TjResultSql,DynamicParameters>(settings);
+            var repo = new DapperRepo<TjResultSql,DynamicParameters>(settings);
 
-            cn.ExecuteProcedure("dbo.AttachhmentInsert", parameters);
+            repo.ExecuteProcedure("dbo.AttachhmentInsert", parameters);
 
             // Output values can only be read after the procedure has run. A null @Result maps to
             // Error.

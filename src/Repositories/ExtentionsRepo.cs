@@ -26,8 +26,8 @@ namespace Calritra.Core.Domains.Repositories
                 CreateDate = DateTime.Now,
                 LogDate = DateTime.Now
             };
-            var erCn = new DapperRepo<ErrorLogs, object>(settings);
-            erCn.Insert(new List<ErrorLogs>() { erLog });
+            var repo = new DapperRepo<ErrorLogs, object>(settings);
+            repo.Insert(new List<ErrorLogs>() { erLog });
         }
     }
 }
